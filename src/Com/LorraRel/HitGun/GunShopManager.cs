@@ -1,0 +1,172 @@
+using System;
+using System.Collections.Generic;
+using UnityEngine;
+using UnityEngine.UI;
+
+namespace Com.LorraRel.HitGun
+{
+    /// <summary>
+    /// Builds the shop from shopGuns and sorts items into cash and reward lists. Also runs the
+    /// random unlock that costs 250 cash.
+    /// </summary>
+    public class GunShopManager : MonoBehaviour
+    {
+        [SerializeField]
+        private GunShopItem[] _shopGunItems = null;
+        [SerializeField]
+        private ButtonScale _buttonRandomGun = null;
+        [SerializeField]
+        private Image _buttonRandomImage = null;
+        [SerializeField]
+        private Text _unlockByHitlist = null;
+        [SerializeField]
+        private Image _gunShopIcon = null;
+        [SerializeField]
+        private GameObject _disabledImage = null;
+        public GameObject shopGunItemPrefab = null;
+        public ScriptableGun[] shopGuns;
+        public ShopScroll shopGunScroll;
+        public List<GunShopItem> gunShopItems;
+        public List<GunShopItem> cashItems;
+        public List<GunShopItem> rewardItems;
+        [SerializeField]
+        private List<int> _rewardPages;
+        [SerializeField]
+        private List<int> _cashPages;
+        public bool shopIsOpen;
+        public static GunShopManager Instance = null;
+
+        private void Awake()
+        {
+            GunShopManager.Instance = this;
+            // Reads SaveManager.Instance, so SaveManager's Awake must run before this one.
+            this.ReadShopItems();
+        }
+
+        private void ReadShopItems()
+        {
+            this.gunShopItems.Clear();
+            this.rewardItems.Clear();
+            for (int i = 0; i < this.shopGuns.Length; i++)
+            {
+                // _shopGunItems is paired with shopGuns by index and needs at least as many
+                // entries.
+                GunShopItem component = this._shopGunItems[i].GetComponent<GunShopItem>();
+                this.gunShopItems.Add(component);
+                component.Setup(this.shopGuns[i], this.shopGunScroll, SaveManager.Instance.IsUnlocked(this.shopGuns[i].gunPrefab.gunName));
+                // Guns with any other purchase type appear in the shop but in neither list.
+                if (component.thisGun.gunPrefab.purchaseType == PurchaseMethod.Cash)
+                {
+                    this.cashItems.Add(component);
+                }
+                else if (component.thisGun.gunPrefab.purchaseType == PurchaseMethod.Reward)
+                {
+                    this.rewardItems.Add(component);
+                }
+            }
+        }
+
+        public void CreateShopItems()
+        {
+            // Spawns one item per gun and passes their transforms to the scroll as pages, in
+            // shopGuns order.
+            this._shopGunItems = new GunShopItem[this.shopGuns.Length];
+            Transform[] array = new Transform[this.shopGuns.Length];
+            for (int i = 0; i < this.shopGuns.Length; i++)
+            {
+                GameObject gameObject = UnityEngine.Object.Instantiate(this.shopGunItemPrefab);
+                this._shopGunItems[i] = gameObject.GetComponent<GunShopItem>();
+                array[i] = gameObject.transform;
+            }
+            this.shopGunScroll.Setup(array);
+        }
+
+        public void UpdateRandomGunButton()
+        {
+            bool flag = false;
+            List<GunShopItem> list = new List<GunShopItem>();
+            foreach (GunShopItem gunShopItem in this.cashItems)
+            {
+                if (!gunShopItem.unloked)
+                {
+                    list.Add(gunShopItem);
+                }
+            }
+            // Enabled only with at least 250 cash and at least one locked cash gun. This is the
+            // same threshold UnlockRandom checks.
+            flag = (UIManager.Instance.cashDisplay.cashAmount >= 250 && list.Count != 0);
+            // When enabled, the shop icon takes the button colour. When disabled, it goes back to
+            // white.
+            this._gunShopIcon.color = (flag ? this._buttonRandomImage.color : Color.white);
+            this._buttonRandomGun.buttonEnabled = flag;
+            this._disabledImage.SetActive(!flag);
+        }
+
+        public void ActiveButton()
+        {
+            if (!this.shopIsOpen)
+            {
+                return;
+            }
+            // Page numbers are scroll indices. A page in neither list leaves both buttons as they
+            // were.
+            int selectedIndex = this.shopGunScroll.selectedIndex;
+            if (this._cashPages.Contains(selectedIndex))
+            {
+                this._buttonRandomGun.gameObject.SetActive(true);
+                this._unlockByHitlist.gameObject.SetActive(false);
+                return;
+            }
+            if (this._rewardPages.Contains(selectedIndex))
+            {
+                this._buttonRandomGun.gameObject.SetActive(false);
+                this._unlockByHitlist.gameObject.SetActive(true);
+            }
+        }
+
+        public void HideButtons()
+        {
+            this._unlockByHitlist.gameObject.SetActive(false);
+            this._buttonRandomGun.gameObject.SetActive(false);
+        }
+
+        public void UnlockGun(string gunName, bool unlocked)
+        {
+            // Find returns null when no name matches, and calling Unlock on it then throws
+            // NullReferenceException.
+            this.gunShopItems.Find((GunShopItem x) => x.thisGun.gunPrefab.gunName == gunName).Unlock(unlocked);
+        }
+
+        public Gun GetGun(string gunName)
+        {
+            return this.gunShopItems.Find((GunShopItem x) => x.thisGun.gunPrefab.gunName == gunName).thisGun.gunPrefab;
+        }
+
+        public void UnlockRandom()
+        {
+            if (UIManager.Instance.cashDisplay.cashAmount < 250)
+            {
+                return;
+            }
+            List<GunShopItem> list = new List<GunShopItem>();
+            foreach (GunShopItem gunShopItem in this.cashItems)
+            {
+                if (!gunShopItem.unloked)
+                {
+                    list.Add(gunShopItem);
+                }
+            }
+            if (list.Count == 0)
+            {
+                return;
+            }
+            GunShopItem gunShopItem2 = list[UnityEngine.Random.Range(0, list.Count)];
+            gunShopItem2.Unlock(true);
+            gunShopItem2.Select();
+            // The 250 is deducted after the unlock. The check above guarantees AddCash will not
+            // refuse it for going negative.
+            UIManager.Instance.cashDisplay.AddCash(-250);
+            this.UpdateRandomGunButton();
+        }
+    }
+}

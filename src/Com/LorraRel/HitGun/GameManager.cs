@@ -274,7 +274,7 @@ namespace Com.LorraRel.HitGun
         {
             // Count minus 2 is the player's platform index; its parity alternates the hand as the
             // platforms zigzag.
-            player.SwitchHand((platforms.Count - 2) % 2 == 0 ? HandType.left : HandType.right);      // first shoot with back(swap)hand
+            player.SwitchHand((platforms.Count - 2) % 2 == 0 ? HandType.Left : HandType.Right);      // first shoot with back(swap)hand
 
             // Only two platforms means the very first round: the player already stands in place.
             if (platforms.Count - 1 == 1)

@@ -90,7 +90,7 @@ namespace Com.LorraRel.HitGun
 
             // The left hand mirrors the gun by negating X scale; Abs keeps repeated switches from
             // flipping it back and forth.
-            if (handType == HandType.right)
+            if (handType == HandType.Right)
             {
                 currentScale = new Vector3(Mathf.Abs(currentScale.x), currentScale.y, currentScale.z);
                 holderTransform = _rightHand;

@@ -5,6 +5,7 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
+using System.Linq;
 
 namespace UnityEngine
 {
@@ -91,6 +92,7 @@ namespace UnityEngine
         }
 
         public T GetComponent<T>() => (T)(object)components.Find(c => c is T && !c.destroyed);
+        public T[] GetComponents<T>() => components.Where(c => c is T && !c.destroyed).Cast<T>().ToArray();
 
         public bool activeSelf => _activeSelf;
         public bool activeInHierarchy => _activeSelf && (transform.parent == null || transform.parent.gameObject.activeInHierarchy);
@@ -125,6 +127,13 @@ namespace UnityEngine
                 if (c != null) return c;
             }
             return default;
+        }
+
+        public List<T> GetComponentsInChildren<T>()
+        {
+            var found = new List<T>(gameObject.GetComponents<T>());
+            foreach (var child in transform.children) found.AddRange(child.GetComponentsInChildren<T>());
+            return found;
         }
 
         public T GetComponentInChildren<T>()

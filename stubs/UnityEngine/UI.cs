@@ -134,9 +134,10 @@ namespace UnityEngine.UI
             }
         }
 
+        /// <summary>Flips the toggle; one in a group stays on.</summary>
         public void OnPointerClick(PointerEventData eventData)
         {
-            if (interactable && enabled) isOn = true;
+            if (interactable && enabled) isOn = !isOn || group != null;
         }
     }
 

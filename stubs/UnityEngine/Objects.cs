@@ -48,6 +48,9 @@ namespace UnityEngine
         public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation, Transform parent) where T : Object =>
             Engine.Clone(original, parent, position, rotation);
 
+        public static T[] FindObjectsOfType<T>() where T : Object =>
+            Engine.components.OfType<T>().Where(c => !c.destroyed && ((Component)(Object)c).gameObject.activeInHierarchy).ToArray();
+
         public static Object FindObjectOfType(Type type) =>
             Engine.components.Find(c => type.IsInstanceOfType(c) && !c.destroyed && c.gameObject.activeInHierarchy);
     }

@@ -106,6 +106,7 @@ namespace HitGunPlayer
             foreach (var child in Enumerable.Range(0, scene.canvas.childCount).Select(scene.canvas.GetChild))
             {
                 if (!child.gameObject.activeSelf || Hidden(child)) continue;
+                if (child.GetComponent<PerfectShotDisplay>() != null && !child.GetComponent<Animator>().GetCurrentAnimatorStateInfo(0).IsName("perfect_shot_display")) continue;
                 var texts = child.GetComponentsInChildren<Text>().Where(t => t.gameObject.activeInHierarchy && t.text != "").Select(t => t.text).ToList();
                 texts.AddRange(child.GetComponentsInChildren<Image>().Where(i => i.fillAmount < 1f && i.gameObject.activeInHierarchy).Select(i => $"bar {i.fillAmount:F2}"));
                 if (child.GetComponent<HitlistDisplay>() is HitlistDisplay hitlist)
@@ -115,7 +116,7 @@ namespace HitGunPlayer
                     texts.Add($"page {scene.shopScroll.selectedIndex + 1}" + (!OnScreen(scene.random) ? "" : scene.random.transform.GetChild(0).gameObject.activeSelf ? " (random: disabled)" : " (random)"));
                     texts.AddRange(GunShopManager.Instance.gunShopItems.Select(i => i.thisGun.gunPrefab.gunName + (i.unloked ? "" : " (locked)") + (i.GetComponent<Toggle>().isOn ? " (selected)" : "")));
                 }
-                if (texts.Count > 0 || child.GetComponent<Animator>() != null) sb.Append(child.name).Append(": ").AppendLine(string.Join(" | ", texts.Where(t => t != "")));
+                if (texts.Count > 0 || child.GetComponent<ScreenBase>() != null) sb.Append(child.name).Append(": ").AppendLine(string.Join(" | ", texts.Where(t => t != "")));
             }
             var game = GameManager.Instance;
             var player = game.player;

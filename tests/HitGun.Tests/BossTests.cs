@@ -29,7 +29,7 @@ namespace HitGun.Tests
                 Play.Shoot(session, false);
                 Engine.Wait(0.5f);
             }
-            Assert.True(Engine.WaitUntil(() => Game.platforms.Count == 1 && Game.player.transform.parent == null, 20));
+            Assert.True(Engine.WaitUntil(() => Game.platforms.Count == 1 && Game.player.transform.parent == null && !Game.isDelay, 20));
         }
 
         [Fact]

@@ -22,7 +22,7 @@ namespace UnityEngine
         static float _fixedTime;
         internal static bool mouseDown;
 
-        /// <summary>Forgets every object and all engine state; PlayerPrefs stay on disk.</summary>
+        /// <summary>Forgets every object and all engine and service records; PlayerPrefs stay on disk.</summary>
         public static void Reset()
         {
             foreach (var c in components) { c.destroyed = true; c.gameObject.destroyed = true; }
@@ -32,6 +32,9 @@ namespace UnityEngine
             _destroyQueue.Clear();
             Physics.overlaps.Clear();
             DG.Tweening.DOTween.Clear();
+            Analytics.Analytics.sentEvents.Clear();
+            AudioSource.played.Clear();
+            MoreMountains.NiceVibrations.MMVibrationManager.requested.Clear();
             Time.time = 0f;
             Time.frameCount = 0;
             _fixedTime = 0f;

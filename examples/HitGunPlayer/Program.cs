@@ -59,12 +59,10 @@ namespace HitGunPlayer
             return done ? "" : words[0] + ": not on screen\n";
         }
 
-        /// <summary>On screen: active, a raycast target, and under no Animator whose "visible" is off.</summary>
+        /// <summary>On screen: active, and under no Animator whose "visible" is off.</summary>
         static bool OnScreen(GameObject go)
         {
             if (go == null || !go.activeInHierarchy) return false;
-            var graphic = go.GetComponent<Graphic>();
-            if (graphic != null && !graphic.raycastTarget) return false;
             for (var t = go.transform; t != null; t = t.parent)
                 if (Hidden(t)) return false;
             return true;
@@ -107,13 +105,13 @@ namespace HitGunPlayer
             {
                 if (!child.gameObject.activeSelf || Hidden(child)) continue;
                 if (child.GetComponent<PerfectShotDisplay>() != null && !child.GetComponent<Animator>().GetCurrentAnimatorStateInfo(0).IsName("perfect_shot_display")) continue;
-                var texts = child.GetComponentsInChildren<Text>().Where(t => t.gameObject.activeInHierarchy && t.text != "").Select(t => t.text).ToList();
+                var texts = child.GetComponentsInChildren<Text>().Where(t => t.gameObject.activeInHierarchy && t.text != "" && t.GetComponentInParent<ShopScroll>() == null && t.GetComponentInParent<HitlistItem>() == null).Select(t => t.text).ToList();
                 texts.AddRange(child.GetComponentsInChildren<Image>().Where(i => i.fillAmount < 1f && i.gameObject.activeInHierarchy).Select(i => $"bar {i.fillAmount:F2}"));
                 if (child.GetComponent<HitlistDisplay>() is HitlistDisplay hitlist)
                     texts.AddRange(hitlist.listItems.Select(i => i.bossName + (i.wasExecuted ? " [X]" : " [ ]")).Append(hitlist.buttonClaim.gameObject.activeSelf ? "(claim)" : ""));
                 if (child.GetComponent<ScreenGunShop>() != null)
                 {
-                    texts.Add($"page {scene.shopScroll.selectedIndex + 1}" + (!OnScreen(scene.random) ? "" : scene.random.transform.GetChild(0).gameObject.activeSelf ? " (random: disabled)" : " (random)"));
+                    texts.Add($"page {scene.shopScroll.selectedIndex + 1}" + (!scene.random.activeInHierarchy ? "" : scene.random.transform.GetChild(0).gameObject.activeSelf ? " (random: disabled)" : " (random)"));
                     texts.AddRange(GunShopManager.Instance.gunShopItems.Select(i => i.thisGun.gunPrefab.gunName + (i.unloked ? "" : " (locked)") + (i.GetComponent<Toggle>().isOn ? " (selected)" : "")));
                 }
                 if (texts.Count > 0 || child.GetComponent<ScreenBase>() != null) sb.Append(child.name).Append(": ").AppendLine(string.Join(" | ", texts.Where(t => t != "")));

@@ -347,6 +347,16 @@ namespace Com.LorraRel.HitGun
 
         public void ChangePlayerSkin(byte skinIndex)
         {
+            // The new body takes the old one's place and gun, then is set up as SpawnPlayer does.
+            var newPlayer = Instantiate(_playerPrefabs[skinIndex]).GetComponent<Player>();
+            newPlayer.transform.parent = player.transform.parent;
+            newPlayer.transform.position = player.transform.position;
+            newPlayer.transform.rotation = player.transform.rotation;
+            newPlayer.gunPrefab = player.gunPrefab;
+            Destroy(player.gameObject);
+            player = newPlayer;
+            player.CreateGun();
+            player.MakeAlive();
         }
 
         private void EnablePlayer()

@@ -78,7 +78,7 @@ namespace HitGun.Tests
             MMVibrationManager.requested.Clear();
             Play.Shoot(session, null);
             Assert.True(Engine.WaitUntil(() => !Game.player.isAlive, 5));
-            Assert.Equal(HapticTypes.Failure, MMVibrationManager.requested.Last());
+            Assert.Equal(new[] { HapticTypes.Failure }, MMVibrationManager.requested);
             Assert.Equal("level_fail level_index=1", Analytics.sentEvents.Last());
             Assert.Equal(1, Game.bestScore);
             Engine.Wait(1.5f);

@@ -205,7 +205,6 @@ namespace UnityEngine
         [SerializeField] Vector3[] _positions = new Vector3[0];
 
         public int positionCount { get => _positions.Length; set => Array.Resize(ref _positions, value); }
-        public Vector3 GetPosition(int index) => _positions[index];
         public void SetPositions(Vector3[] positions) => Array.Copy(positions, _positions, Math.Min(positions.Length, _positions.Length));
     }
 

@@ -105,6 +105,8 @@ namespace UnityEngine
             if (_activeSelf == value) return;
             _activeSelf = value;
             if (value && activeInHierarchy) Engine.AwakeHierarchy(this);
+            // Deactivating stops the coroutines of every behaviour under it.
+            if (!value) Engine.coroutines.ForEach(c => c.done |= !c.owner.gameObject.activeInHierarchy);
         }
 
         /// <summary>Calls the method on every behaviour of this object, enabled or not.</summary>

@@ -93,6 +93,7 @@ namespace HitGun.Tests
                 var theme = themes._allThemes[themes._shuffledThemeIndexes[i]];
                 Assert.Equal(theme.backgroundColor.b, levelText.color.b, 3);
                 Assert.Equal(theme.platformTopColor.r, UIManager.Instance.levelDisplay.levelFiller.color.r, 3);
+                Assert.Equal(theme.platformTopColor.g, UIManager.Instance.screenEnd.GetComponentInChildren<Text>().color.g, 3);
                 seen.Add(levelText.color.b);
             }
             Assert.Equal(themes._allThemes.Length, seen.Count);

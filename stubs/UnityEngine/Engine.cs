@@ -139,8 +139,13 @@ namespace UnityEngine
                         .FirstOrDefault(x => x.Name == name && x.GetParameters().Length <= 1);
                 _methods[key] = m;
             }
-            if (m == null) return;
-            try { m.Invoke(b, m.GetParameters().Length == 0 ? null : new[] { arg }); }
+            if (m != null) Call(m, b, new[] { arg });
+        }
+
+        /// <summary>Calls with as many of the arguments as the method takes; its own exception comes through.</summary>
+        internal static void Call(MethodInfo method, object target, object[] args)
+        {
+            try { method.Invoke(target, args.Take(method.GetParameters().Length).ToArray()); }
             catch (TargetInvocationException e) { System.Runtime.ExceptionServices.ExceptionDispatchInfo.Capture(e.InnerException).Throw(); }
         }
 

@@ -34,8 +34,7 @@ namespace UnityEngine.Events
                 var method = call.target.GetType().GetMethods(BindingFlags.Instance | BindingFlags.Public)
                     .Where(m => m.Name == call.methodName && m.GetParameters().Length <= args.Length)
                     .OrderByDescending(m => m.GetParameters().Length).First();
-                try { method.Invoke(call.target, method.GetParameters().Length == 0 ? null : args); }
-                catch (TargetInvocationException e) { System.Runtime.ExceptionServices.ExceptionDispatchInfo.Capture(e.InnerException).Throw(); }
+                Engine.Call(method, call.target, args);
             }
         }
     }

@@ -125,7 +125,7 @@ namespace UnityEngine
         static void SendAll(string message)
         {
             foreach (var b in Live())
-                if (b.started && !b.destroyed) Send(b, message);
+                if (b.started) Send(b, message);
         }
 
         /// <summary>Finds the method on the class or a base class, public or private.</summary>
@@ -202,7 +202,6 @@ namespace UnityEngine
             go.destroyed = true;
             foreach (var c in go.components) { c.destroyed = true; components.Remove(c); }
             foreach (var child in go.transform.children) MarkDestroyed(child.gameObject);
-            coroutines.ForEach(c => c.done |= c.owner.destroyed);
         }
 
         // --- Instantiate: clone the hierarchy, then copy serialized fields pointing inside it at the clones.

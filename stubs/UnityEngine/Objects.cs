@@ -141,17 +141,7 @@ namespace UnityEngine
             return found;
         }
 
-        public T GetComponentInChildren<T>()
-        {
-            T c = GetComponent<T>();
-            if (c != null) return c;
-            foreach (var child in transform.children)
-            {
-                c = child.GetComponentInChildren<T>();
-                if (c != null) return c;
-            }
-            return default;
-        }
+        public T GetComponentInChildren<T>() => GetComponentsInChildren<T>().FirstOrDefault();
     }
 
     public class Behaviour : Component

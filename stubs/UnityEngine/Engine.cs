@@ -191,7 +191,7 @@ namespace UnityEngine
                 components.Remove(c);
                 return;
             }
-            var go = (GameObject)obj;
+            if (!(obj is GameObject go)) { obj.destroyed = true; return; }
             go.transform._parent?.children.Remove(go.transform);
             go.transform._parent = null;
             MarkDestroyed(go);

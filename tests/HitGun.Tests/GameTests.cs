@@ -46,8 +46,11 @@ namespace HitGun.Tests
 
             AimWith("LASER");
             Engine.Step(10);
-            Assert.True(Game.aimMesh.mesh.vertices.Length >= 4);
-            Assert.Equal(Game.aimMesh.mesh.vertices.Length - 2, Game.aimMesh.mesh.triangles.Length / 3);
+            var drawn = Game.aimMesh.mesh;
+            Assert.True(drawn.vertices.Length >= 4);
+            Assert.Equal(drawn.vertices.Length - 2, drawn.triangles.Length / 3);
+            Engine.Step();
+            Assert.True(drawn == null);
         }
 
         [Fact]
@@ -67,6 +70,7 @@ namespace HitGun.Tests
             session.Run("sfx");
             Assert.False(source.enabled);
             audio.PlayGunSound(clip);
+            audio.PlaySfxSound("shoot");
             Assert.Equal(2, AudioSource.played.Count);
 
             Play.Start(data);

@@ -86,6 +86,10 @@ namespace HitGun.Tests
             dictionary.OnAfterDeserialize();
             Assert.Equal(new[] { "shot", "coin" }, dictionary.Keys);
             Assert.Empty(dictionary["shot"]);
+            dictionary["stale"] = clips;
+            dictionary.OnBeforeSerialize();
+            dictionary.OnAfterDeserialize();
+            Assert.Same(clips, dictionary["stale"]);
 
             var pair = new SerializableKeyValuePair<string, int>("a", 1);
             Assert.True(pair.Equals(new SerializableKeyValuePair<string, int>("a", 1)));

@@ -15,7 +15,7 @@ namespace Com.LorraRel.HitGun
         private AudioSource musicSoursce;
 
         [Range(0.1f, 1f)]
-        public int sfxVolume = 1;
+        public float sfxVolume = 1;
 
         #region Properties
         public static AudioManager instance
@@ -71,11 +71,12 @@ namespace Com.LorraRel.HitGun
         }
 
         /// <summary>
-        /// Always plays the first clip listed under the name, at the camera position.
+        /// Plays the first clip listed under the name, at the camera position, when sound effects are on.
         /// </summary>
         public void PlaySfxSound(string name)
         {
-            AudioSource.PlayClipAtPoint(sfxSounds[name][0], Camera.main.transform.position, sfxVolume);
+            if (sfxOn)
+                AudioSource.PlayClipAtPoint(sfxSounds[name][0], Camera.main.transform.position, sfxVolume);
         }
 
         public void PlayGunSound(AudioClip sound)

@@ -91,6 +91,8 @@ namespace Com.LorraRel.HitGun
             {
                 _shuffledEnemyIndexes.Add((byte)i);
             }
+            // Starts past the end, so the first NextEnemy shuffles before it picks.
+            _currentEnemyIndex = _shuffledEnemyIndexes.Count;
         }
 
         private void Start()

@@ -207,7 +207,7 @@ namespace Com.LorraRel.HitGun
             // Stopping coroutines here also ends any ShootCoroutine still running on this gun.
             StopAllCoroutines();
             _aimRenderer.positionCount = 0;
-            GameManager.Instance.aimMesh.mesh.Clear();
+            Destroy(GameManager.Instance.aimMesh.mesh);
             GameManager.Instance.aimMesh.mesh = null;
         }
 
@@ -267,7 +267,7 @@ namespace Com.LorraRel.HitGun
             if (allpoints.Length > 0)
             {
                 Mesh newMesh = Util.CreateCustomMesh(allpoints);
-                GameManager.Instance.aimMesh.mesh.Clear();
+                Destroy(GameManager.Instance.aimMesh.mesh);
                 GameManager.Instance.aimMesh.mesh = newMesh;
             }
         }

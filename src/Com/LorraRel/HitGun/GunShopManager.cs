@@ -47,6 +47,7 @@ namespace Com.LorraRel.HitGun
         {
             this.gunShopItems.Clear();
             this.rewardItems.Clear();
+            this.cashItems.Clear();
             for (int i = 0; i < this.shopGuns.Length; i++)
             {
                 // _shopGunItems is paired with shopGuns by index and needs at least as many

@@ -19,7 +19,7 @@ namespace Com.LorraRel.HitGun
             {
                 transform.DOKill(false);
             }
-            transform.DOMoveY(maxY, _moveDuration).SetEase(PlatformGenerator.Instance.moveCurve).OnComplete(callBack);
+            transform.DOMoveY(maxY, duration).SetEase(PlatformGenerator.Instance.moveCurve).OnComplete(callBack);
         }
 
         public void Destroy()

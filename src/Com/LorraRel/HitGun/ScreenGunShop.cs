@@ -42,11 +42,12 @@ namespace Com.LorraRel.HitGun {
             GunShopManager.Instance.shopIsOpen = false;
             GunShopManager.Instance.HideButtons();
             base.Hide(() => {
+                // Cleared first: the main screen's Show raises it again until it has finished.
+                GameManager.Instance.isDelay = false;
                 UIManager.Instance.screenMain.Show();
                 UIManager.Instance.levelDisplay.Show();
                 CameraUtils.Instance.NormalMode();
 
-                GameManager.Instance.isDelay = false;
                 if (callBack != null)
                     callBack();
             });

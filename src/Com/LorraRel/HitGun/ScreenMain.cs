@@ -26,11 +26,13 @@ namespace Com.LorraRel.HitGun {
         public override void Hide(Action callBack = null) {
             GameManager.Instance.isDelay = true;
             _button_play.SetActive(false);
+            // A caller that hands in a callback keeps isDelay raised and clears it when its own
+            // chain ends.
             base.Hide(() => {
                 if (callBack != null)
                     callBack();
-
-                GameManager.Instance.isDelay = false;
+                else
+                    GameManager.Instance.isDelay = false;
             });
         }
     }

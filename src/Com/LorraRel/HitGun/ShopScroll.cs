@@ -171,6 +171,8 @@ namespace Com.LorraRel.HitGun {
 				_pageContainer.DOMoveX(_finalPosition, _snapDuration).OnComplete(()=> {
 					_dots[selectedIndex].Enable();
 				});
+			} else {
+				_dots[selectedIndex].Enable();
 			}
 
 			GunShopManager.Instance.ActiveButton();

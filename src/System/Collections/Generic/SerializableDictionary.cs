@@ -8,11 +8,13 @@ namespace System.Collections.Generic {
         protected abstract List<SerializableKeyValuePair<TKey, TValue>> _keyValuePairs { get; set; }
 
         public void OnBeforeSerialize() {
-            _keyValuePairs.Clear();
+            // Built aside and handed to the setter, since a getter may return a copy.
+            List<SerializableKeyValuePair<TKey, TValue>> pairs = new List<SerializableKeyValuePair<TKey, TValue>>();
 
             foreach (KeyValuePair<TKey, TValue> pair in this) {
-                _keyValuePairs.Add(new SerializableKeyValuePair<TKey, TValue>(pair.Key, pair.Value));
+                pairs.Add(new SerializableKeyValuePair<TKey, TValue>(pair.Key, pair.Value));
             }
+            _keyValuePairs = pairs;
         }
 
         /// <summary>

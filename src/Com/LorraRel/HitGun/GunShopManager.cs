@@ -52,17 +52,17 @@ namespace Com.LorraRel.HitGun
             {
                 // _shopGunItems is paired with shopGuns by index and needs at least as many
                 // entries.
-                GunShopItem component = this._shopGunItems[i].GetComponent<GunShopItem>();
-                this.gunShopItems.Add(component);
-                component.Setup(this.shopGuns[i], this.shopGunScroll, SaveManager.Instance.IsUnlocked(this.shopGuns[i].gunPrefab.gunName));
+                GunShopItem shopItem = this._shopGunItems[i].GetComponent<GunShopItem>();
+                this.gunShopItems.Add(shopItem);
+                shopItem.Setup(this.shopGuns[i], this.shopGunScroll, SaveManager.Instance.IsUnlocked(this.shopGuns[i].gunPrefab.gunName));
                 // Guns with any other purchase type appear in the shop but in neither list.
-                if (component.thisGun.gunPrefab.purchaseType == PurchaseMethod.Cash)
+                if (shopItem.thisGun.gunPrefab.purchaseType == PurchaseMethod.Cash)
                 {
-                    this.cashItems.Add(component);
+                    this.cashItems.Add(shopItem);
                 }
-                else if (component.thisGun.gunPrefab.purchaseType == PurchaseMethod.Reward)
+                else if (shopItem.thisGun.gunPrefab.purchaseType == PurchaseMethod.Reward)
                 {
-                    this.rewardItems.Add(component);
+                    this.rewardItems.Add(shopItem);
                 }
             }
         }
@@ -72,35 +72,34 @@ namespace Com.LorraRel.HitGun
             // Spawns one item per gun and passes their transforms to the scroll as pages, in
             // shopGuns order.
             this._shopGunItems = new GunShopItem[this.shopGuns.Length];
-            Transform[] array = new Transform[this.shopGuns.Length];
+            Transform[] itemTransforms = new Transform[this.shopGuns.Length];
             for (int i = 0; i < this.shopGuns.Length; i++)
             {
-                GameObject gameObject = UnityEngine.Object.Instantiate(this.shopGunItemPrefab);
-                this._shopGunItems[i] = gameObject.GetComponent<GunShopItem>();
-                array[i] = gameObject.transform;
+                GameObject itemObject = Instantiate(this.shopGunItemPrefab);
+                this._shopGunItems[i] = itemObject.GetComponent<GunShopItem>();
+                itemTransforms[i] = itemObject.transform;
             }
-            this.shopGunScroll.Setup(array);
+            this.shopGunScroll.Setup(itemTransforms);
         }
 
         public void UpdateRandomGunButton()
         {
-            bool flag = false;
-            List<GunShopItem> list = new List<GunShopItem>();
+            List<GunShopItem> lockedItems = new List<GunShopItem>();
             foreach (GunShopItem gunShopItem in this.cashItems)
             {
                 if (!gunShopItem.unloked)
                 {
-                    list.Add(gunShopItem);
+                    lockedItems.Add(gunShopItem);
                 }
             }
             // Enabled only with at least 250 cash and at least one locked cash gun. This is the
             // same threshold UnlockRandom checks.
-            flag = (UIManager.Instance.cashDisplay.cashAmount >= 250 && list.Count != 0);
+            bool canUnlockRandom = UIManager.Instance.cashDisplay.cashAmount >= 250 && lockedItems.Count != 0;
             // When enabled, the shop icon takes the button colour. When disabled, it goes back to
             // white.
-            this._gunShopIcon.color = (flag ? this._buttonRandomImage.color : Color.white);
-            this._buttonRandomGun.buttonEnabled = flag;
-            this._disabledImage.SetActive(!flag);
+            this._gunShopIcon.color = canUnlockRandom ? this._buttonRandomImage.color : Color.white;
+            this._buttonRandomGun.buttonEnabled = canUnlockRandom;
+            this._disabledImage.SetActive(!canUnlockRandom);
         }
 
         public void ActiveButton()
@@ -135,12 +134,12 @@ namespace Com.LorraRel.HitGun
         {
             // Find returns null when no name matches, and calling Unlock on it then throws
             // NullReferenceException.
-            this.gunShopItems.Find((GunShopItem x) => x.thisGun.gunPrefab.gunName == gunName).Unlock(unlocked);
+            this.gunShopItems.Find(x => x.thisGun.gunPrefab.gunName == gunName).Unlock(unlocked);
         }
 
         public Gun GetGun(string gunName)
         {
-            return this.gunShopItems.Find((GunShopItem x) => x.thisGun.gunPrefab.gunName == gunName).thisGun.gunPrefab;
+            return this.gunShopItems.Find(x => x.thisGun.gunPrefab.gunName == gunName).thisGun.gunPrefab;
         }
 
         public void UnlockRandom()
@@ -149,21 +148,21 @@ namespace Com.LorraRel.HitGun
             {
                 return;
             }
-            List<GunShopItem> list = new List<GunShopItem>();
+            List<GunShopItem> lockedItems = new List<GunShopItem>();
             foreach (GunShopItem gunShopItem in this.cashItems)
             {
                 if (!gunShopItem.unloked)
                 {
-                    list.Add(gunShopItem);
+                    lockedItems.Add(gunShopItem);
                 }
             }
-            if (list.Count == 0)
+            if (lockedItems.Count == 0)
             {
                 return;
             }
-            GunShopItem gunShopItem2 = list[UnityEngine.Random.Range(0, list.Count)];
-            gunShopItem2.Unlock(true);
-            gunShopItem2.Select();
+            GunShopItem randomItem = lockedItems[UnityEngine.Random.Range(0, lockedItems.Count)];
+            randomItem.Unlock(true);
+            randomItem.Select();
             // The 250 is deducted after the unlock. The check above guarantees AddCash will not
             // refuse it for going negative.
             UIManager.Instance.cashDisplay.AddCash(-250);

@@ -33,16 +33,16 @@ namespace Com.LorraRel.HitGun
 
         public void GenerateReward()
         {
-            List<GunShopItem> list = new List<GunShopItem>();
+            List<GunShopItem> lockedRewardGuns = new List<GunShopItem>();
             foreach (GunShopItem gunShopItem in GunShopManager.Instance.rewardItems)
             {
                 if (!gunShopItem.unloked)
                 {
-                    list.Add(gunShopItem);
+                    lockedRewardGuns.Add(gunShopItem);
                 }
             }
             // Once every reward gun is unlocked, cash is the only possible reward.
-            if (list.Count == 0)
+            if (lockedRewardGuns.Count == 0)
             {
                 this.GiveCash();
                 return;
@@ -53,20 +53,17 @@ namespace Com.LorraRel.HitGun
                 this.GiveCash();
                 return;
             }
-            this.GiveGun(list);
+            this.GiveGun(lockedRewardGuns);
         }
 
         private void GiveCash()
         {
-            System.Action callback = null;
-            Sprite rewardSprite = null;
-            string rewardText = string.Empty;
             // Integer Range excludes its max, so a min of 10 and a max of 20 yields 10 to 19.
             int cashAmount = UnityEngine.Random.Range(this._minCashReward, this._maxCashReward);
-            rewardText = cashAmount.ToString();
-            rewardSprite = this._cashImage;
+            string rewardText = cashAmount.ToString();
+            Sprite rewardSprite = this._cashImage;
             // Cash is added only when the player claims the reward, not when it is shown.
-            callback = delegate ()
+            System.Action callback = delegate ()
             {
                 GameManager.Instance.AddCash(cashAmount);
                 UIManager.Instance.screenReward.Hide(null);
@@ -77,14 +74,11 @@ namespace Com.LorraRel.HitGun
 
         private void GiveGun(List<GunShopItem> lockedRewardGuns)
         {
-            System.Action callback = null;
-            Sprite rewardSprite = null;
-            string rewardText = string.Empty;
             ScriptableGun scriptableGun = lockedRewardGuns[UnityEngine.Random.Range(0, lockedRewardGuns.Count)].thisGun;
-            rewardText = scriptableGun.gunPrefab.gunName;
-            rewardSprite = scriptableGun.gunImage;
+            string rewardText = scriptableGun.gunPrefab.gunName;
+            Sprite rewardSprite = scriptableGun.gunImage;
             
-            callback = delegate ()
+            System.Action callback = delegate ()
             {
                 // The unlock is looked up by gunName, so names must be unique across shop items.
                 GunShopManager.Instance.UnlockGun(rewardText, true);

@@ -54,7 +54,7 @@ namespace Com.LorraRel.HitGun
         private void Awake()
         {
             musicSoursce = GetComponent<AudioSource>();
-            musicSoursce.enabled = musicOn;;
+            musicSoursce.enabled = musicOn;
         }
 
         #region Functions

@@ -184,7 +184,7 @@ namespace Com.LorraRel.HitGun
                 shootNumber--;
                 // A shotgun fires all pellets in the same frame, while other guns wait
                 // _shootInterval between shots.
-                if (shootNumber > 0 & !_isShotGun)
+                if (shootNumber > 0 && !_isShotGun)
                 {
                     yield return new WaitForSeconds(_shootInterval);
                 }

@@ -110,12 +110,12 @@ namespace Com.LorraRel.HitGun {
             }
 
             _selectImage.color = _enabledColor;
-            var _colors = _thisToggle.colors;
-            _colors.normalColor = _enabledColor;
-            _colors.highlightedColor = _enabledColor;
-            _colors.pressedColor = _enabledColor;
-            _colors.disabledColor = _disabledColor;
-            _thisToggle.colors = _colors;
+            var colors = _thisToggle.colors;
+            colors.normalColor = _enabledColor;
+            colors.highlightedColor = _enabledColor;
+            colors.pressedColor = _enabledColor;
+            colors.disabledColor = _disabledColor;
+            _thisToggle.colors = colors;
         }
 
         /// <summary>

@@ -30,7 +30,7 @@ namespace Com.LorraRel.HitGun
 
         public void OnDeathAnim()
         {
-            base.gameObject.SetActive(false);
+            gameObject.SetActive(false);
         }
 
         public override void CreateGun()
@@ -74,20 +74,20 @@ namespace Com.LorraRel.HitGun
         {
             // The animator is turned off so it cannot override the rotation set by the aim sweep.
             this._thisAnimator.enabled = false;
-            float a, b;
+            float minAngle, maxAngle;
             if (this.currentHand == HandType.Left)
             {
                 // The sweep is aimAngle wide, split 40/60 or 60/40 by hand. Stand 90 with aimAngle
                 // 50 gives 70 to 120 for the left hand.
-                a = standAngle - this.aimAngle * 0.4f;
-                b = standAngle + this.aimAngle * 0.6f;
+                minAngle = standAngle - this.aimAngle * 0.4f;
+                maxAngle = standAngle + this.aimAngle * 0.6f;
             }
             else
             {
-                a = standAngle - this.aimAngle * 0.6f;
-                b = standAngle + this.aimAngle * 0.4f;
+                minAngle = standAngle - this.aimAngle * 0.6f;
+                maxAngle = standAngle + this.aimAngle * 0.4f;
             }
-            this.StartCoroutine(this.AimCoroutine(a, b));
+            this.StartCoroutine(this.AimCoroutine(minAngle, maxAngle));
         }
 
         private IEnumerator AimCoroutine(float minAngle, float maxAngle)

@@ -88,15 +88,14 @@ namespace Com.LorraRel.HitGun
             {
                 return false;
             }
-            JSONNode jsonnode = JSON.Parse(data);
-            JSONObject asObject = jsonnode.AsObject;
+            JSONObject asObject = JSON.Parse(data).AsObject;
             this._gunStatuses.Clear();
             int i = 0;
             // Each entry is a two-element node holding the name, then the unlocked flag, in the
             // layout SaveGuns writes. Only names present in the file get loaded.
             while (i < asObject.Count)
             {
-                this._gunStatuses.Add((string)asObject[i][0], (bool)asObject[i][1]);
+                this._gunStatuses.Add(asObject[i][0], asObject[i][1]);
                 i++;
             }
             return true;

@@ -55,16 +55,16 @@ namespace Com.LorraRel.HitGun {
 		public void Setup(Transform[] pageItems) {
 
 
-			GameObject _lastPage = null;
+			GameObject lastPage = null;
 			for (int i = 0; i < pageItems.Length; i++) {
 				// A new page is made at the start and whenever the current one is full. For
 				// example, 20 items with 9 per page give pages of 9, 9 and 2.
-				if (_lastPage == null || _lastPage.transform.childCount >= _itemsOnPage) {
-					_lastPage = Instantiate(_pagePrefab, _pageContainer);
-					_items.Add(_lastPage.GetComponent<RectTransform>());
+				if (lastPage == null || lastPage.transform.childCount >= _itemsOnPage) {
+					lastPage = Instantiate(_pagePrefab, _pageContainer);
+					_items.Add(lastPage.GetComponent<RectTransform>());
 				}
 
-				pageItems[i].SetParent(_lastPage.transform);
+				pageItems[i].SetParent(lastPage.transform);
 				// All cells share one toggle group, so only one gun can be on at a time.
 				pageItems[i].GetComponent<Toggle>().group = _toggleGroup;
 			}
@@ -97,20 +97,20 @@ namespace Com.LorraRel.HitGun {
 		private void DetectNearestItem()
 		{
 			float min = Mathf.Infinity;
-			RectTransform _nearestItem = null;
+			RectTransform nearestItem = null;
 			int index = 0;
 			for (int i = 0; i < _items.Count; i++)
 			{
 				if (Mathf.Abs(_scrollCenter.x - _items[i].transform.position.x) < Mathf.Abs(_scrollCenter.x - min)) {
 					min = _items[i].transform.position.x;
-					_nearestItem = _items[i];
+					nearestItem = _items[i];
 					index = i;
 
 				}
 			}
-			if (_nearestItem != _selectedItem)
+			if (nearestItem != _selectedItem)
 			{
-				SetSelectedItem(_nearestItem, index);
+				SetSelectedItem(nearestItem, index);
 			}
 		}
 
@@ -160,15 +160,15 @@ namespace Com.LorraRel.HitGun {
 		private void Snap(bool instant = false) {
 			// Moves the container by the gap between the scroll center and the selected page, so
 			// that page ends up centred.
-			float _finalPosition = (_pageContainer.position + ((Vector3)_scrollCenter - _selectedItem.position)).x;
+			float finalPosition = (_pageContainer.position + ((Vector3)_scrollCenter - _selectedItem.position)).x;
 			if (instant) {
-                _pageContainer.position = new Vector3(_finalPosition, _pageContainer.position.y, _pageContainer.position.z);
+                _pageContainer.position = new Vector3(finalPosition, _pageContainer.position.y, _pageContainer.position.z);
                 _dots[selectedIndex].Enable();
 				return;
 			}
 
-			if (_pageContainer.position.x != _finalPosition) {
-				_pageContainer.DOMoveX(_finalPosition, _snapDuration).OnComplete(()=> {
+			if (_pageContainer.position.x != finalPosition) {
+				_pageContainer.DOMoveX(finalPosition, _snapDuration).OnComplete(()=> {
 					_dots[selectedIndex].Enable();
 				});
 			} else {

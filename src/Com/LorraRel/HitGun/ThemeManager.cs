@@ -57,7 +57,7 @@ namespace Com.LorraRel.HitGun
         {
             // Reshuffling only when a cycle is used up shows every theme once per cycle. The last
             // theme of one cycle can still come first in the next.
-            Util.ShuffleList<int>(ref this._shuffledThemeIndexes);
+            Util.ShuffleList(ref this._shuffledThemeIndexes);
         }
 
         public void NextTheme()
@@ -81,10 +81,7 @@ namespace Com.LorraRel.HitGun
             backgroundMaterialColor.a = UIManager.Instance.levelDisplay.levelText.color.a;
             UIManager.Instance.levelDisplay.levelText.color = backgroundMaterialColor;
             this._common.SetColor("_FogColor", this._backgroundMaterial.color);
-            float h = 0f;
-            float s = 0f;
-            float v = 0f;
-            Color.RGBToHSV(backgroundMaterialColor, out h, out s, out v);
+            Color.RGBToHSV(backgroundMaterialColor, out float h, out float s, out float v);
             // The flash keeps the background hue at saturation 0.1 and value 1, which gives a
             // near-white tint.
             s = 0.1f;
@@ -123,13 +120,13 @@ namespace Com.LorraRel.HitGun
             CameraUtils.Instance.fadeImage.color = backgroundMaterialColor;
             // The fade image takes the old background colour. Materials change only once the
             // fade-out completes.
-            CameraUtils.Instance.FadeOut(new TweenCallback(this.OnCameraFadeOut));
+            CameraUtils.Instance.FadeOut(this.OnCameraFadeOut);
         }
 
         private void OnCameraFadeOut()
         {
             this.ChangeColors();
-            CameraUtils.Instance.FadeIn(new TweenCallback(this.OnCameraFadeIn));
+            CameraUtils.Instance.FadeIn(this.OnCameraFadeIn);
         }
 
         private void OnCameraFadeIn()

@@ -22,7 +22,6 @@ namespace Com.LorraRel.HitGun
         public ScreenReward screenReward;
         public static UIManager Instance;
         public Transform levelInfo;
-        private static System.Action dg;
 
         private void Awake()
         {

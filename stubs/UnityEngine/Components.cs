@@ -170,13 +170,6 @@ namespace UnityEngine
         public Vector2[] uv = new Vector2[0];
         public int[] triangles = new int[0];
 
-        public void Clear()
-        {
-            vertices = normals = new Vector3[0];
-            uv = new Vector2[0];
-            triangles = new int[0];
-        }
-
         /// <summary>Each vertex gets the normalized sum of its triangles' face normals.</summary>
         public void RecalculateNormals()
         {

@@ -76,7 +76,7 @@ namespace HitGun.Tests
             Play.Start(data);
             Assert.False(AudioManager.instance.GetComponent<AudioSource>().enabled);
             Assert.Equal(0, PlayerPrefs.GetInt("sfxOn"));
-            new HitGunPlayer.Session(data).Run("music");
+            Play.Start(data).Run("music");
             Assert.True(AudioManager.instance.GetComponent<AudioSource>().enabled);
         }
 
